@@ -356,26 +356,32 @@ public class InstallerTests : IDisposable
 				["3;5.1;https://www.elvoza.example/ElvoZa-5.1.zip"] = "",
 				["4;5.1;ftp://www.elvoza.example/ElvoZa-5.1.zip"] = "",
 			};
-			for (int i = 0; ; i++)
+			try
 			{
-				try
+				for (int i = 0; ; i++)
 				{
-					new TcpClient("127.0.0.1", port).Close();
-					break;
+					try
+					{
+						new TcpClient("127.0.0.1", port).Close();
+						break;
+					}
+					catch (SocketException) when (i < 50)
+					{
+						Thread.Sleep(100);
+					}
 				}
-				catch (SocketException) when (i < 50)
+				foreach (var entry in cases)
 				{
-					Thread.Sleep(100);
+					File.WriteAllText(Path.Combine(site, "versions.txt"), "1;9.9;http://www.elvoza.example/other.zip\n" + entry.Key + "\n");
+					offered = null;
+					Start(answer);
+					Assert.Equal(entry.Value, offered);
 				}
 			}
-			foreach (var entry in cases)
+			finally
 			{
-				File.WriteAllText(Path.Combine(site, "versions.txt"), "1;9.9;http://www.elvoza.example/other.zip\n" + entry.Key + "\n");
-				offered = null;
-				Start(answer);
-				Assert.Equal(entry.Value, offered);
+				server.Kill();
 			}
-			server.Kill();
 		}
 		offered = null;
 		Start(answer);
