@@ -796,7 +796,7 @@ using System.Windows.Forms;
 			}
 			try
 			{
-				var webClient = new WebClient();
+				using (var webClient = new WebClient())
 				using (var streamReader = new StreamReader(webClient.OpenRead(this.WebUpdateFile)))
 				{
 					content = streamReader.ReadToEnd();
