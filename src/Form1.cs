@@ -688,9 +688,8 @@ using System.Windows.Forms;
 
 		private void Update_Checks_Based_On(bool plugins, bool filetypes, bool shapes, bool palettes)
 		{
-			foreach (object obj in this.PluginListView.Items)
+			foreach (ListViewItem listViewItem in this.PluginListView.Items)
 			{
-				var listViewItem = (ListViewItem)obj;
 				if (listViewItem.Group.ToString().ToLowerInvariant().StartsWith("effects"))
 				{
 					this.PluginListView.Items[listViewItem.Index].Checked = plugins;
