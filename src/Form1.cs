@@ -958,9 +958,9 @@ using System.Windows.Forms;
 		{
 			foreach (var entry in this.DependentFiles)
 			{
-				if (entry[1].ToString().Equals(ResourceName, StringComparison.OrdinalIgnoreCase))
+				if (entry[1].Equals(ResourceName, StringComparison.OrdinalIgnoreCase))
 				{
-					this.InstallFile(entry[0].ToString(), DestPath);
+					this.InstallFile(entry[0], DestPath);
 				}
 			}
 		}
@@ -995,7 +995,6 @@ using System.Windows.Forms;
 		{
 			bool applyToAll = SilentInstall;
 			bool overwrite = SilentInstall;
-			System.Reflection.Assembly.GetExecutingAssembly();
 			string pdnDirectory = PdnDirectory(store);
 			if (pdnDirectory == "")
 			{
