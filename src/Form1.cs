@@ -96,15 +96,7 @@ using System.Windows.Forms;
 			this.WebUpdateFile = "http://www.elvoza.example/versions.txt";
 			this.ThisApplication = "4";
 			this.DonateURL = "https://www.paypal.me/ElvoZa/5usd";
-			this.MsgLabel.Text = string.Concat(new string[]
-			{
-				this.AuthorName,
-				" Plugin Pack\nversion ",
-				this.ThisPackVersion,
-				"\n\nCopyright © ",
-				this.CopyrightYear,
-				"\nall rights reserved.\n\n\n\n\nIf you find these plugins useful, please consider donating. Thanks!",
-			});
+			this.MsgLabel.Text = this.AuthorName + " Plugin Pack\nversion " + this.ThisPackVersion + "\n\nCopyright © " + this.CopyrightYear + "\nall rights reserved.\n\n\n\n\nIf you find these plugins useful, please consider donating. Thanks!";
 			this.MinimumVersion = new System.Version("4.200");
 			this.PluginListView.Items.Add(new ListViewItem(new string[]
 			{
@@ -764,18 +756,7 @@ using System.Windows.Forms;
 			string address = "";
 			if (YourEmailAddress != "")
 			{
-				address = string.Concat(new string[]
-				{
-					"https://www.paypal.com/cgi-bin/webscr?cmd=_xclick&business=",
-					Uri.EscapeUriString(YourEmailAddress),
-					"&item_name=",
-					Uri.EscapeUriString(YourPackDesc),
-					"&amount=",
-					Uri.EscapeUriString(Amount),
-					"&currency_code=",
-					CurrencyCode3Letters,
-					"&button_subtype=services&bn=PP%2dBuyNowBF%3aBuyNowButton%2epng%3aNonHosted",
-				});
+				address = "https://www.paypal.com/cgi-bin/webscr?cmd=_xclick&business=" + Uri.EscapeUriString(YourEmailAddress) + "&item_name=" + Uri.EscapeUriString(YourPackDesc) + "&amount=" + Uri.EscapeUriString(Amount) + "&currency_code=" + CurrencyCode3Letters + "&button_subtype=services&bn=PP%2dBuyNowBF%3aBuyNowButton%2epng%3aNonHosted";
 			}
 			return address;
 		}
@@ -800,16 +781,10 @@ using System.Windows.Forms;
 				{
 					content = streamReader.ReadToEnd();
 				}
-				string[] lines = content.Split(new char[]
-				{
-					'\n'
-				});
+				string[] lines = content.Split('\n');
 				for (int i = 0; i < lines.Length; i++)
 				{
-					string[] fields = lines[i].Split(new char[]
-					{
-						';'
-					});
+					string[] fields = lines[i].Split(';');
 					if (fields.Length >= 2 && fields[0].Trim() == this.ThisApplication.Trim())
 					{
 						this.UpdateVER = fields[1].Trim();
@@ -838,14 +813,7 @@ using System.Windows.Forms;
 			{
 				return;
 			}
-			if (this.UpdateURL != "" && MessageBox.Show(string.Concat(new string[]
-			{
-				"An update to plugin pack ",
-				this.ThisPackVersion,
-				" is available.\n\nWould you like to download v",
-				this.UpdateVER,
-				"?"
-			}), "Warning", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.Yes)
+			if (this.UpdateURL != "" && MessageBox.Show("An update to plugin pack " + this.ThisPackVersion + " is available.\n\nWould you like to download v" + this.UpdateVER + "?", "Warning", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.Yes)
 			{
 				Process.Start(this.UpdateURL);
 				this.Close();

@@ -8,13 +8,7 @@ namespace Install
 		public LAForm(string AuthorName)
 		{
 			this.InitializeComponent();
-			this.LicenseText.Text = string.Concat(new string[]
-			{
-				AuthorName,
-				" Plugin Pack License Agreement\r\n\r\nThe plugins, shapes and palettes of this pack are free to use.\r\n\r\nThey are provided as is, without warranty of any kind. ",
-				AuthorName,
-				" is not liable for any damage that comes from their use.\r\n\r\nYou may not sell or redistribute them, in whole or in part."
-			});
+			this.LicenseText.Text = AuthorName + " Plugin Pack License Agreement\r\n\r\nThe plugins, shapes and palettes of this pack are free to use.\r\n\r\nThey are provided as is, without warranty of any kind. " + AuthorName + " is not liable for any damage that comes from their use.\r\n\r\nYou may not sell or redistribute them, in whole or in part.";
 		}
 
 		private void InitializeComponent()
