@@ -630,7 +630,7 @@ using System.Windows.Forms;
 					{
 						message = "This plugin pack requires paint.net version " + this.MinimumVersion.ToString() + " or greater.\n\nYour paint.net version is " + this.PdnVersion(this.PdnDir).ToString() + ".\n\nPlease upgrade paint.net and try again.";
 					}
-					if (!(message != string.Empty))
+					if (message == string.Empty)
 					{
 						break;
 					}
@@ -1117,11 +1117,11 @@ using System.Windows.Forms;
 										System.IO.File.Delete(destPath);
 									}
 								}
-								catch (System.Exception ex2)
+								catch (System.Exception ex)
 								{
 									if (System.IO.File.Exists(destPath))
 									{
-										System.Windows.Forms.MessageBox.Show("Failed uninstalling: " + fileName + "\n\n" + ex2.Message, "Error", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
+										System.Windows.Forms.MessageBox.Show("Failed uninstalling: " + fileName + "\n\n" + ex.Message, "Error", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
 									}
 								}
 							}
