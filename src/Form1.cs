@@ -736,7 +736,7 @@ using System.Windows.Forms;
 			laform.ShowDialog();
 		}
 
-		private void button1_Click(object sender, System.EventArgs e)
+		private void CancelButton_Click(object sender, System.EventArgs e)
 		{
 			this.Close();
 		}
@@ -746,7 +746,7 @@ using System.Windows.Forms;
 			this.InstallButton.Enabled = this.checkBox1.Checked;
 		}
 
-		private void button2_Click(object sender, System.EventArgs e)
+		private void DonateButton_Click(object sender, System.EventArgs e)
 		{
 			Process.Start(this.DonateURL);
 		}
@@ -1270,7 +1270,7 @@ using System.Windows.Forms;
 			this.CancelButton.TabIndex = 4;
 			this.CancelButton.Text = "Cancel";
 			this.CancelButton.UseVisualStyleBackColor = true;
-			this.CancelButton.Click += new EventHandler(this.button1_Click);
+			this.CancelButton.Click += new EventHandler(this.CancelButton_Click);
 			this.InstallButton.Enabled = false;
 			this.InstallButton.Font = new Font("Microsoft Sans Serif", 8.25f, FontStyle.Bold, GraphicsUnit.Point, 0);
 			this.InstallButton.Location = new Point(456, 406);
@@ -1308,7 +1308,7 @@ using System.Windows.Forms;
 			this.DonateButton.TabIndex = 5;
 			this.DonateButton.Text = "Donate";
 			this.DonateButton.UseVisualStyleBackColor = true;
-			this.DonateButton.Click += new EventHandler(this.button2_Click);
+			this.DonateButton.Click += new EventHandler(this.DonateButton_Click);
 			this.AuthorPicture.Location = new Point(15, 13);
 			this.AuthorPicture.Name = "AuthorPicture";
 			this.AuthorPicture.Size = new System.Drawing.Size(112, 148);
