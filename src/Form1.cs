@@ -654,7 +654,7 @@ using System.Windows.Forms;
 			}
 			if (license)
 			{
-				this.checkBox1.Checked = true;
+				this.LicenseCheckBox.Checked = true;
 			}
 			if (this.SilentInstall && license)
 			{
@@ -730,7 +730,7 @@ using System.Windows.Forms;
 			}
 		}
 
-		private void linkLabel1_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
+		private void LicenseLink_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
 		{
 			LAForm laform = new LAForm(this.AuthorName);
 			laform.ShowDialog();
@@ -741,9 +741,9 @@ using System.Windows.Forms;
 			this.Close();
 		}
 
-		private void checkBox1_CheckedChanged(object sender, System.EventArgs e)
+		private void LicenseCheckBox_CheckedChanged(object sender, System.EventArgs e)
 		{
-			this.InstallButton.Enabled = this.checkBox1.Checked;
+			this.InstallButton.Enabled = this.LicenseCheckBox.Checked;
 		}
 
 		private void DonateButton_Click(object sender, System.EventArgs e)
@@ -1238,12 +1238,12 @@ using System.Windows.Forms;
 
 		private void InitializeComponent()
 		{
-			this.label1 = new Label();
+			this.SelectItemsLabel = new Label();
 			this.CancelButton = new Button();
 			this.InstallButton = new Button();
 			this.MsgLabel = new Label();
-			this.checkBox1 = new CheckBox();
-			this.linkLabel1 = new LinkLabel();
+			this.LicenseCheckBox = new CheckBox();
+			this.LicenseLink = new LinkLabel();
 			this.DonateButton = new Button();
 			this.AuthorPicture = new PictureBox();
 			this.QuickLabel = new Label();
@@ -1257,12 +1257,12 @@ using System.Windows.Forms;
 			this.cbStoreVersion = new CheckBox();
 			((ISupportInitialize)this.AuthorPicture).BeginInit();
 			base.SuspendLayout();
-			this.label1.AutoSize = true;
-			this.label1.Location = new Point(142, 13);
-			this.label1.Name = "label1";
-			this.label1.Size = new System.Drawing.Size(108, 13);
-			this.label1.TabIndex = 14;
-			this.label1.Text = "Select items to install:";
+			this.SelectItemsLabel.AutoSize = true;
+			this.SelectItemsLabel.Location = new Point(142, 13);
+			this.SelectItemsLabel.Name = "SelectItemsLabel";
+			this.SelectItemsLabel.Size = new System.Drawing.Size(108, 13);
+			this.SelectItemsLabel.TabIndex = 14;
+			this.SelectItemsLabel.Text = "Select items to install:";
 			this.CancelButton.DialogResult = DialogResult.Cancel;
 			this.CancelButton.Location = new Point(537, 406);
 			this.CancelButton.Name = "CancelButton";
@@ -1286,22 +1286,22 @@ using System.Windows.Forms;
 			this.MsgLabel.Size = new System.Drawing.Size(126, 174);
 			this.MsgLabel.TabIndex = 13;
 			this.MsgLabel.Text = "Plugin Pack\r\nversion 1.0\r\n\r\nCopyright © 2016\r\nall rights reserved.";
-			this.checkBox1.AutoSize = true;
-			this.checkBox1.Location = new Point(15, 410);
-			this.checkBox1.Name = "checkBox1";
-			this.checkBox1.Size = new System.Drawing.Size(219, 17);
-			this.checkBox1.TabIndex = 1;
-			this.checkBox1.Text = "I agree to the terms and conditions of the";
-			this.checkBox1.UseVisualStyleBackColor = true;
-			this.checkBox1.CheckedChanged += new EventHandler(this.checkBox1_CheckedChanged);
-			this.linkLabel1.AutoSize = true;
-			this.linkLabel1.Location = new Point(230, 411);
-			this.linkLabel1.Name = "linkLabel1";
-			this.linkLabel1.Size = new System.Drawing.Size(93, 13);
-			this.linkLabel1.TabIndex = 2;
-			this.linkLabel1.TabStop = true;
-			this.linkLabel1.Text = "license agreement";
-			this.linkLabel1.LinkClicked += new LinkLabelLinkClickedEventHandler(this.linkLabel1_LinkClicked);
+			this.LicenseCheckBox.AutoSize = true;
+			this.LicenseCheckBox.Location = new Point(15, 410);
+			this.LicenseCheckBox.Name = "LicenseCheckBox";
+			this.LicenseCheckBox.Size = new System.Drawing.Size(219, 17);
+			this.LicenseCheckBox.TabIndex = 1;
+			this.LicenseCheckBox.Text = "I agree to the terms and conditions of the";
+			this.LicenseCheckBox.UseVisualStyleBackColor = true;
+			this.LicenseCheckBox.CheckedChanged += new EventHandler(this.LicenseCheckBox_CheckedChanged);
+			this.LicenseLink.AutoSize = true;
+			this.LicenseLink.Location = new Point(230, 411);
+			this.LicenseLink.Name = "LicenseLink";
+			this.LicenseLink.Size = new System.Drawing.Size(93, 13);
+			this.LicenseLink.TabIndex = 2;
+			this.LicenseLink.TabStop = true;
+			this.LicenseLink.Text = "license agreement";
+			this.LicenseLink.LinkClicked += new LinkLabelLinkClickedEventHandler(this.LicenseLink_LinkClicked);
 			this.DonateButton.Location = new Point(27, 349);
 			this.DonateButton.Name = "DonateButton";
 			this.DonateButton.Size = new System.Drawing.Size(75, 23);
@@ -1408,12 +1408,12 @@ using System.Windows.Forms;
 			base.Controls.Add(this.QuickLabel);
 			base.Controls.Add(this.AuthorPicture);
 			base.Controls.Add(this.DonateButton);
-			base.Controls.Add(this.linkLabel1);
-			base.Controls.Add(this.checkBox1);
+			base.Controls.Add(this.LicenseLink);
+			base.Controls.Add(this.LicenseCheckBox);
 			base.Controls.Add(this.MsgLabel);
 			base.Controls.Add(this.InstallButton);
 			base.Controls.Add(this.CancelButton);
-			base.Controls.Add(this.label1);
+			base.Controls.Add(this.SelectItemsLabel);
 			this.FormBorderStyle = FormBorderStyle.FixedDialog;
 			this.MaximizeBox = false;
 			this.MinimizeBox = false;
@@ -1427,7 +1427,7 @@ using System.Windows.Forms;
 
 		private IContainer components;
 
-		private Label label1;
+		private Label SelectItemsLabel;
 
 		private Button CancelButton;
 
@@ -1435,9 +1435,9 @@ using System.Windows.Forms;
 
 		private Label MsgLabel;
 
-		private CheckBox checkBox1;
+		private CheckBox LicenseCheckBox;
 
-		private LinkLabel linkLabel1;
+		private LinkLabel LicenseLink;
 
 		private Button DonateButton;
 

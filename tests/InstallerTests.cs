@@ -188,13 +188,13 @@ public class InstallerTests : IDisposable
 				return;
 			}
 			var install = Find<Button>(form, "InstallButton");
-			var agree = Find<CheckBox>(form, "checkBox1");
+			var agree = Find<CheckBox>(form, "LicenseCheckBox");
 			Assert.Equal("← False", install.Text + " " + install.Enabled);
 			agree.Checked = true;
 			Assert.Equal("Install True", install.Text + " " + install.Enabled);
 			agree.Checked = false;
 			Assert.Equal("← False", install.Text + " " + install.Enabled);
-			Click(form, "linkLabel1");
+			Click(form, "LicenseLink");
 			Assert.StartsWith("License Agreement: ElvoZa Plugin Pack", licence);
 			form.Close();
 		});
@@ -251,7 +251,7 @@ public class InstallerTests : IDisposable
 				Assert.Equal("1Club.xaml 1Spade.xaml 2Arr-Dbl.xaml Flip.dll", Names(form));
 				Click(form, "SelectShapesLink");
 				Find<ListView>(form, "PluginListView").Items.Cast<ListViewItem>().Single(i => i.Text == "Flip.dll").Checked = false;
-				Find<CheckBox>(form, "checkBox1").Checked = true;
+				Find<CheckBox>(form, "LicenseCheckBox").Checked = true;
 				Find<Button>(form, "InstallButton").PerformClick();
 				Assert.Equal("Installation complete.", done);
 				Assert.Equal("Close", Find<Button>(form, "CancelButton").Text);
